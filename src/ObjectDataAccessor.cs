@@ -150,8 +150,6 @@ namespace Lanbera.ObjectDataAccess
                     object bObj = Get(b, memberName);
                     if (bObj != null)
                     {
-                        Type bType = bObj.GetType();
-
                         object aObj = Get(a, memberName);
                         if (aObj != null)
                         {

@@ -105,7 +105,7 @@ namespace Lanbera.ObjectDataAccess
 
             if (fieldType == typeof(float))
             {
-                SetObjectData<float>(source, text, (float)value);
+                SetObjectData<float>(source, text, value);
                 return;
             }
 
